@@ -1,0 +1,4 @@
+namespace caltevia.Common.Outlook.Extended
+{
+    using caltevia.Common.Outlook.Extended.Sync;
+}

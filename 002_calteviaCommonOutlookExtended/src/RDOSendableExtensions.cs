@@ -1,0 +1,4 @@
+namespace caltevia.Common.Outlook.Extended
+{
+    using Redemption;
+}
