@@ -359,6 +359,71 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
       }
     }
 
+    private void RequestSingleMailUpload()
+    {
+      try
+      {
+        using (COMHelper comHelper = new COMHelper())
+        {
+          _logger.Trace("RequestSingleMailUpload Step 1 (TryBringExistingUploadInFront).");
+          if (!TryBringExistingUploadInFront())
+          {
+            _logger.Trace("RequestSingleMailUpload Step 2 (TryResumePersistedUploadSession).");
+            if (TryResumePersistedUploadSession(true))
+            {
+              _logger.Trace("TryResumePersistedUploadSession was successful. Returning...");
+              return;
+            }
+
+            _logger.Debug("DalviLio Archivio MOP starting...");
+
+            Explorer explorer = OutlookApp.ActiveExplorer();
+            comHelper.Add(explorer);
+            Selection selection = explorer.Selection;
+            comHelper.Add(selection);
+
+            // Only exactly one selected mail is uploaded; no selection, several items or an item
+            // that is not a mail end in the same info message.
+            MailItem mailItem = selection.Count == 1 ? selection[1] as MailItem : null;
+            if (mailItem != null)
+            {
+              comHelper.Add(mailItem);
+              MAPIFolder folder = (MAPIFolder)mailItem.Parent;
+              comHelper.Add(folder);
+
+              RDOSession rdoSession = GetRDOSession();
+              comHelper.Add(rdoSession);
+              RDOMail rdoMail = (RDOMail)rdoSession.GetRDOObjectFromOutlookObject(mailItem);
+              comHelper.Add(rdoMail);
+
+              ModalDialogService.ShowDialog<SingleUploadWindow>(
+                new SingleMailUploadWindowViewModel(
+                  new MapiItemProxy()
+                  {
+                    Type = MapiItemType.Item,
+                    EntryID = mailItem.EntryID,
+                    StoreID = folder.StoreID
+                  },
+                  rdoMail,
+                  rdoSession.ProfileName
+                  )
+                );
+
+              _logger.Debug("DalviLio Archivio MOP end.");
+            }
+            else
+            {
+              MessageBoxHelper.ShowInfo(MOP.Common.UI.Windows.SingleUploadWindowResources.InfoMessage_MoreThanOneMailSelected);
+            }
+          }
+        }
+      }
+      catch (Exception ex)
+      {
+        _logger.ErrorException("Error on archiving the selected e-mail!", ex);
+      }
+    }
+
     private void RequestSingleAttachmentUpload(Microsoft.Office.Interop.Outlook.AttachmentSelection attachmentSelection)
     {
       try
@@ -507,7 +572,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
       {
         NameSpace session = OutlookApp.Session;
         comHelper.Add(session);
-        RDOSession obi = Redemption.RedemptionLoader.new_RDOSession();
+        RDOSession obi = Redemption.RedemptionLoader.CreateRDOSession();
         obi.Logon(session.CurrentProfileName);
         _logger.Debug(@"New RDO session created and logged on.");
 

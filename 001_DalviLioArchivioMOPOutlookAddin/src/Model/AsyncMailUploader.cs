@@ -126,7 +126,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model {
 				Redemption.MAPITable ta = items.MAPITable;
 				comHelper.Add(ta);
 
-				Redemption.MAPIUtils mapiUtils = Redemption.RedemptionLoader.new_MAPIUtils();
+				Redemption.MAPIUtils mapiUtils = Redemption.RedemptionLoader.CreateMAPIUtils();
 				comHelper.Add(mapiUtils);
 
 			    // Define columns that we are interessted in

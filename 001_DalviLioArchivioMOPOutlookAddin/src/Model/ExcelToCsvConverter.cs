@@ -72,7 +72,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model
 
                 // Read after the COM scope has closed and Excel has quit, but before the temporary
                 // file is disposed.
-                return File.ReadAllText(temporaryFile.Filename, Encoding.Unicode);
+                return File.ReadAllText(temporaryFile.Filename, Encoding.Default);
             }
         }
     }

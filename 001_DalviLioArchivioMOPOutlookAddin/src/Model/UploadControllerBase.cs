@@ -236,7 +236,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model
         {
             try
             {
-                var result = RedemptionLoader.new_RDOSession();
+                var result = RedemptionLoader.CreateRDOSession();
                 result.Logon(_outlookProfileName);
                 return result;
             }

@@ -46,7 +46,7 @@ namespace caltevia.Common.Outlook.Extended.MAPI
             }
             finally
             {
-                if (hiddenItems != null) Marshal.ReleaseComObject(hiddenItems);
+                COMHelper.ReleaseComObject(hiddenItems);
             }
         }
     }

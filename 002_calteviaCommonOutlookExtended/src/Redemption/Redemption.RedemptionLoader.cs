@@ -123,6 +123,9 @@ namespace Redemption
         private static IUnknown NewRedemptionObject(Guid guid)
         {
             object comObject = null;
+            // Without Win32 (Mono on Linux) the stand-in class with this class ID is created.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return (IUnknown)Activator.CreateInstance(Array.Find(typeof(IUnknown).Assembly.GetTypes(), t => t.GUID == guid));
 
             // The lock covers the one-time load and every instantiation. The handle and delegate
             // are set exactly once, and no caller sees a half-initialised delegate.

@@ -1,0 +1,9 @@
+namespace DalviLio.Archivio.MOP.OutlookAddin.Helper
+{
+    public enum MapiItemType
+    {
+        Folder,
+        Item,
+        Attachment
+    }
+}

@@ -1,0 +1,10 @@
+namespace DalviLio.Archivio.MOP.OutlookAddin.UI.Views.Controls
+{
+    public partial class FirstArchivingSettingsUserControl
+    {
+        public FirstArchivingSettingsUserControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace DalviLio.Archivio.MOP.OutlookAddin.UI.Views.Controls
+{
+    public partial class SecondArchivingSettingsUserControl
+    {
+        public SecondArchivingSettingsUserControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace caltevia.Common.Core
+{
+    public static class ObjectExtensions
+    {
+        public static void ReleaseComObject(this object comObject)
+        {
+            COMHelper.ReleaseComObject(comObject);
+        }
+    }
+}

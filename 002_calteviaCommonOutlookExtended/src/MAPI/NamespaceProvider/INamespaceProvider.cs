@@ -1,0 +1,7 @@
+namespace caltevia.Common.MAPI.NamespaceProvider
+{
+    public interface INamespaceProvider
+    {
+        string Namespace { get; }
+    }
+}

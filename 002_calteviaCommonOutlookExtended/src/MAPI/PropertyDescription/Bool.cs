@@ -1,0 +1,9 @@
+using caltevia.Common.MAPI.NamespaceProvider;
+
+namespace caltevia.Common.MAPI.PropertyDescription
+{
+    public class Bool : PropertyDescription<bool>
+    {
+        public Bool(INamespaceProvider namespaceProvider) : base(namespaceProvider) { }
+    }
+}

@@ -1,0 +1,10 @@
+namespace caltevia.Common.WPF.MVVM.Dialogs
+{
+    public enum WindowInstanceMode
+    {
+        /// <summary>
+        /// Every ShowWindow opens a new window beside the open ones.
+        /// </summary>
+        MultipleInstances
+    }
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+
+namespace DalviLioArchivio.Tests.Support
+{
+    /// <summary>
+    /// A real FTP server (Debian's pyftpdlib) on 127.0.0.1 and a free port, with a temporary root
+    /// and one user. Received lists the stored files in the order they arrived.
+    /// </summary>
+    public sealed class FtpServer : IDisposable
+    {
+        public const string UserName = "archivio";
+        public const string Password = "secret";
+
+        private const string Script = @"
+import sys
+from pyftpdlib.authorizers import DummyAuthorizer
+from pyftpdlib.handlers import FTPHandler
+from pyftpdlib.servers import FTPServer
+class Handler(FTPHandler):
+    def on_file_received(self, file):
+        print('received ' + file, flush=True)
+authorizer = DummyAuthorizer()
+authorizer.add_user(sys.argv[1], sys.argv[2], sys.argv[3], perm='elradfmw')
+Handler.authorizer = authorizer
+server = FTPServer(('127.0.0.1', 0), Handler)
+print(server.address[1], flush=True)
+server.serve_forever()
+";
+
+        private readonly Process _process;
+        private readonly List<string> _received = new List<string>();
+
+        public FtpServer()
+        {
+            Root = Path.Combine(Path.GetTempPath(), "ftp-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Root);
+            var startInfo = new ProcessStartInfo("/usr/bin/python3")
+            {
+                Arguments = String.Format("-c \"{0}\" {1} {2} \"{3}\"", Script.Replace("\"", "\\\""), UserName, Password, Root),
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            _process = Process.Start(startInfo);
+            Port = Int32.Parse(_process.StandardOutput.ReadLine());
+            _process.ErrorDataReceived += (s, e) => { };
+            _process.BeginErrorReadLine();
+            _process.OutputDataReceived += (s, e) =>
+            {
+                if (e.Data != null && e.Data.StartsWith("received "))
+                {
+                    lock (_received) { _received.Add(Path.GetFileName(e.Data.Substring(9))); }
+                }
+            };
+            _process.BeginOutputReadLine();
+        }
+
+        public string Root { get; private set; }
+
+        public int Port { get; private set; }
+
+        /// <summary>The names of the files received so far whose names start with the prefix.</summary>
+        public List<string> Received(string prefix)
+        {
+            lock (_received) { return _received.FindAll(f => f.StartsWith(prefix)); }
+        }
+
+        public void Dispose()
+        {
+            _process.Kill();
+            _process.WaitForExit();
+            Directory.Delete(Root, true);
+        }
+    }
+}
