@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 
 namespace DalviLioArchivio.Tests.Support
 {
@@ -37,14 +38,18 @@ server.serve_forever()
         {
             Root = Path.Combine(Path.GetTempPath(), "ftp-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Root);
+            // Debian's python3: another one first on PATH may lack pyftpdlib. The script comes on stdin.
             var startInfo = new ProcessStartInfo("/usr/bin/python3")
             {
-                Arguments = String.Format("-c \"{0}\" {1} {2} \"{3}\"", Script.Replace("\"", "\\\""), UserName, Password, Root),
+                Arguments = String.Format("- {0} {1} \"{2}\"", UserName, Password, Root),
                 UseShellExecute = false,
+                RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
             };
             _process = Process.Start(startInfo);
+            _process.StandardInput.Write(Script);
+            _process.StandardInput.Close();
             Port = Int32.Parse(_process.StandardOutput.ReadLine());
             _process.ErrorDataReceived += (s, e) => { };
             _process.BeginErrorReadLine();
@@ -62,10 +67,19 @@ server.serve_forever()
 
         public int Port { get; private set; }
 
-        /// <summary>The names of the files received so far whose names start with the prefix.</summary>
-        public List<string> Received(string prefix)
+        /// <summary>
+        /// The names of the received files that start with the prefix, once there are at least
+        /// count of them (or after 10 s): the server reports a file just after confirming it.
+        /// </summary>
+        public List<string> Received(string prefix, int count)
         {
-            lock (_received) { return _received.FindAll(f => f.StartsWith(prefix)); }
+            List<string> files = null;
+            SpinWait.SpinUntil(() =>
+            {
+                lock (_received) { files = _received.FindAll(f => f.StartsWith(prefix)); }
+                return files.Count >= count;
+            }, 10000);
+            return files;
         }
 
         public void Dispose()

@@ -15,14 +15,18 @@ namespace DalviLioArchivio.Tests.Support
     public abstract class StoredSettingsTestBase : IDisposable
     {
         public const String Collection = "Stored settings";
-        private const String KeyPath = @"Software\DalviLio Archivio\Multi Outlook Plug-In";
+        private const String ParentKeyPath = @"Software\DalviLio Archivio";
+        private const String KeyPath = ParentKeyPath + @"\Multi Outlook Plug-In";
 
         private readonly Dictionary<String, object> _values = new Dictionary<String, object>();
         private readonly List<Server> _servers;
+        private readonly bool _hadParentKey;
         private readonly bool _hadServerList;
 
         protected StoredSettingsTestBase()
         {
+            using (var parentKey = Registry.CurrentUser.OpenSubKey(ParentKeyPath))
+                _hadParentKey = parentKey != null;
             using (var key = Registry.CurrentUser.OpenSubKey(KeyPath))
             {
                 foreach (var name in key == null ? new String[0] : key.GetValueNames())
@@ -42,7 +46,7 @@ namespace DalviLioArchivio.Tests.Support
 
         public void Dispose()
         {
-            Registry.CurrentUser.DeleteSubKeyTree(KeyPath, false);
+            Registry.CurrentUser.DeleteSubKeyTree(_hadParentKey ? KeyPath : ParentKeyPath, false);
             if (_values.Count > 0)
             {
                 using (var key = Registry.CurrentUser.CreateSubKey(KeyPath))

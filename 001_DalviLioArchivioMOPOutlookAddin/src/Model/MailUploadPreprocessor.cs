@@ -18,9 +18,6 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model {
 
 		private static readonly Logger _logger = LogManager.GetCurrentClassLogger();
 
-		// Redemption's SaveAs type for a Unicode .msg file.
-		private const int olMSGUnicode = 9;
-
 		#endregion
 
 		/// <summary>
@@ -37,7 +34,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model {
 			var fileSets = new List<UploadFileSet>();
 			try {
 				UploadFileSet mailFileSet = CreateFileSet(uploadInfo, ".msg", fileSets);
-				mail.SaveAs(mailFileSet.DataFile.Filename, olMSGUnicode);
+				mail.SaveAs(mailFileSet.DataFile.Filename, rdoSaveAsType.olMSG);
 				WriteMetadataFile(mailFileSet, uploadInfo, ReadMailMetadata(mail), null);
 
 				using (var comHelper = new COMHelper()) {

@@ -1,9 +1,10 @@
-using caltevia.Common.Core;
-using DalviLio.Archivio.MOP.OutlookAddin.UI.ViewModels.Tree;
-using Microsoft.Office.Interop.Outlook;
-
 namespace DalviLio.Archivio.MOP.OutlookAddin.UI.ViewModels.Data
 {
+    using caltevia.Common.Core;
+    using DalviLio.Archivio.MOP.OutlookAddin.UI.ViewModels.Tree;
+    // Inside the namespace, so Outlook's MAPIFolder wins over the Redemption loader's global one.
+    using Microsoft.Office.Interop.Outlook;
+
     /// <summary>
     /// A mailbox (message store) with its whole folder tree, read when it is made; the store and
     /// every folder opened here are released right away.

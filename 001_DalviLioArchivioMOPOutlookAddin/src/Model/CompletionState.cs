@@ -1,4 +1,4 @@
-namespace DalviLio.Archivio.MOP.Common
+namespace DalviLio.Archivio.MOP.OutlookAddin.Model
 {
     /// <summary>
     /// How an upload run ended; the upload window decides by it whether the stored session is kept.
