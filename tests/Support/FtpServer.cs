@@ -48,19 +48,33 @@ server.serve_forever()
                 RedirectStandardError = true
             };
             _process = Process.Start(startInfo);
-            _process.StandardInput.Write(Script);
-            _process.StandardInput.Close();
-            Port = Int32.Parse(_process.StandardOutput.ReadLine());
-            _process.ErrorDataReceived += (s, e) => { };
-            _process.BeginErrorReadLine();
+            var started = new ManualResetEventSlim();
             _process.OutputDataReceived += (s, e) =>
             {
-                if (e.Data != null && e.Data.StartsWith("received "))
+                // The first line is the port; then one line for each file received.
+                if (e.Data == null)
+                {
+                    return;
+                }
+                if (!started.IsSet)
+                {
+                    Port = Int32.Parse(e.Data);
+                    started.Set();
+                }
+                else if (e.Data.StartsWith("received "))
                 {
                     lock (_received) { _received.Add(Path.GetFileName(e.Data.Substring(9))); }
                 }
             };
             _process.BeginOutputReadLine();
+            _process.BeginErrorReadLine();
+            _process.StandardInput.Write(Script);
+            _process.StandardInput.Close();
+            if (!started.Wait(10000))
+            {
+                Dispose();
+                throw new InvalidOperationException("The FTP server did not start.");
+            }
         }
 
         public string Root { get; private set; }
