@@ -69,8 +69,7 @@ namespace DalviLioArchivio.Tests.Model
                 "KeepOriginalPdfFormat=False"
             }, Metadata(files[1]));
             Assert.True(IsFlagged(mail));
-            // The category name of Stringresources.Category_Name_Archived.
-            Assert.Equal("Archived", Reopen(mail).Categories);
+            Assert.Equal(DalviLio.Archivio.MOP.Common.Stringresources.Category_Name_Archived, Reopen(mail).Categories);
 
             Assert.Equal(CompletionState.NoTasks, Run(uploadInfo));
         }
