@@ -31,8 +31,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model {
 				return null;
 			}
 
-			var fileSets = new List<UploadFileSet>();
-			try {
+			return Prepare(fileSets => {
 				UploadFileSet mailFileSet = CreateFileSet(uploadInfo, ".msg", fileSets);
 				mail.SaveAs(mailFileSet.DataFile.Filename, rdoSaveAsType.olMSG);
 				WriteMetadataFile(mailFileSet, uploadInfo, ReadMailMetadata(mail), null);
@@ -52,24 +51,24 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model {
 						}
 					}
 				}
-				return fileSets;
-			}
-			catch {
-				// The caller gets no list to dispose, so the temporary files are removed here.
-				foreach (var fileSet in fileSets) {
-					fileSet.Dispose();
-				}
-				throw;
-			}
+			});
 		}
 
 		/// <summary>
 		/// One set: the attachment, or its PDF when it is a Word file and Word files go as PDF.
 		/// </summary>
 		public static List<UploadFileSet> PrepareFiles(RDOAttachment attachment, UploadInfo uploadInfo) {
+			return Prepare(fileSets => PrepareAttachmentFileSet(attachment, uploadInfo, fileSets));
+		}
+
+		/// <summary>
+		/// The caller gets no list to dispose when preparing fails, so the temporary files are
+		/// removed here.
+		/// </summary>
+		private static List<UploadFileSet> Prepare(Action<List<UploadFileSet>> prepare) {
 			var fileSets = new List<UploadFileSet>();
 			try {
-				PrepareAttachmentFileSet(attachment, uploadInfo, fileSets);
+				prepare(fileSets);
 				return fileSets;
 			}
 			catch {
