@@ -1,4 +1,5 @@
 using System.IO;
+using caltevia.Common.Core;
 using DalviLio.Archivio.MOP.OutlookAddin.Helper.Legacy;
 
 namespace DalviLio.Archivio.MOP.OutlookAddin.Helper
@@ -28,7 +29,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Helper
             {
                 if (_instance == null)
                 {
-                    string path = Path.Combine(Path.GetDirectoryName(typeof(XmlConfiguration).Assembly.Location), ConfigurationFilename);
+                    string path = Path.Combine(PathHelper.AssemblyPath, ConfigurationFilename);
                     _instance = XMLHelper.Deserialize<XmlConfiguration>(path) ?? new XmlConfiguration();
                 }
                 return _instance;

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Xml.Serialization;
+using caltevia.Common.Core;
 
 namespace DalviLio.Archivio.MOP.OutlookAddin.Helper.Legacy
 {
@@ -12,7 +13,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Helper.Legacy
         /// </summary>
         public static string ArchivioTemplateFile
         {
-            get { return Path.Combine(Path.GetDirectoryName(typeof(XMLHelper).Assembly.Location), ArchivioTemplateFilename); }
+            get { return Path.Combine(PathHelper.AssemblyPath, ArchivioTemplateFilename); }
         }
 
         /// <summary>
