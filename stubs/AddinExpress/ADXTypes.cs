@@ -10,7 +10,6 @@ namespace AddinExpress.MSO
 
     public enum ADXRibbonXControlSize
     {
-        Regular,
         Large
     }
 

@@ -139,7 +139,7 @@ namespace Microsoft.Office.Interop.Outlook
         internal AttachmentSelection(IEnumerable<Attachment> items) : base(items) { }
     }
 
-    public class Store : IRDOObjectHolder
+    public class Store
     {
         private readonly RDOStore _store;
 
@@ -148,19 +148,9 @@ namespace Microsoft.Office.Interop.Outlook
             _store = store;
         }
 
-        object IRDOObjectHolder.RDOObject
-        {
-            get { return _store; }
-        }
-
         public string DisplayName
         {
             get { return _store.Name; }
-        }
-
-        public string StoreID
-        {
-            get { return _store.StoreID; }
         }
 
         public MAPIFolder GetRootFolder()
@@ -169,18 +159,13 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    public class MAPIFolder : IRDOObjectHolder
+    public class MAPIFolder
     {
         private readonly RDOFolder _folder;
 
         internal MAPIFolder(RDOFolder folder)
         {
             _folder = folder;
-        }
-
-        object IRDOObjectHolder.RDOObject
-        {
-            get { return _folder; }
         }
 
         public string Name
@@ -267,16 +252,10 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         public object Parent { get; private set; }
-
-        public string FileName
-        {
-            get { return _attachment.FileName; }
-        }
     }
 
     public enum OlCategoryColor
     {
-        olCategoryColorNone = -1,
         olCategoryColorRed = 0,
         olCategoryColorOrange = 1,
         olCategoryColorPeach = 2,

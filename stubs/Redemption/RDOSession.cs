@@ -68,8 +68,9 @@ namespace Redemption
 
         public RDOFolder GetDefaultFolder(rdoDefaultFolders folderType)
         {
-            // The Inbox is the only default folder asked for.
-            return OpenFolder(Stores[0].Name + "/Inbox", false);
+            // The default folder of a type is the first store's folder named by the type without
+            // its "olFolder" prefix (olFolderInbox: "Inbox").
+            return OpenFolder(Stores[0].Name + "/" + folderType.ToString().Substring("olFolder".Length), false);
         }
 
         public RDOFolder GetFolderFromID(string entryID, object storeID = null, object flags = null)

@@ -70,6 +70,8 @@ namespace DalviLioArchivio.Tests.Library
             sync.AddPostSyncChange(both);
             Edit(both);
             Edit(theirs);
+            // An own change of another item that carries the server's change key of "Both" hides nothing.
+            sync.AddPostSyncChange(theirs.GetSourceKey(), both.GetChangeKey());
             var next = new FolderItemSynchronizer(sync.GetSyncCookie());
             next.GetChanges(offline);
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -27,11 +28,13 @@ namespace DalviLioArchivio.Tests.Model
         private readonly FtpServer _ftp;
         private readonly string _profile = StandInProfile.Create();
         private readonly RDOFolder _inbox;
-        private readonly string _prefix = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        // A dot, as the prefix box allows, must not cut the remote names short.
+        private readonly string _prefix = "T." + Guid.NewGuid().ToString("N").Substring(0, 8);
         private readonly string _files = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         private readonly List<Exception> _errors = new List<Exception>();
         private readonly ManualResetEventSlim _completed = new ManualResetEventSlim();
         private CompletionState _state;
+        private DateTime _started;
 
         public AsyncMailUploaderTests(FtpServer ftp)
         {
@@ -43,6 +46,7 @@ namespace DalviLioArchivio.Tests.Model
         public void Dispose()
         {
             Directory.Delete(_files, true);
+            _ftp.Release();
         }
 
         [Fact]
@@ -57,7 +61,7 @@ namespace DalviLioArchivio.Tests.Model
             Assert.Equal(CompletionState.Success, Run(uploadInfo));
 
             List<string> files = _ftp.Received(_prefix, 2);
-            Assert.Equal(new[] { ".msg", ".txt" }, files.Select(Path.GetExtension));
+            AssertRemoteNames(files, ".msg", ".txt");
             Assert.Equal(Path.GetFileNameWithoutExtension(files[0]), Path.GetFileNameWithoutExtension(files[1]));
             Assert.Contains("Offer", File.ReadAllText(Path.Combine(_ftp.Root, files[0])));
             Assert.Equal(new[]
@@ -84,7 +88,7 @@ namespace DalviLioArchivio.Tests.Model
                 new MapiItemProxy { Type = MapiItemType.Attachment, EntryID = scan.EntryID, StoreID = _inbox.StoreID, AttachmentNumber = 1 })));
 
             List<string> files = _ftp.Received(_prefix, 4);
-            Assert.Equal(new[] { ".msg", ".txt", ".pdf", ".txt" }, files.Select(Path.GetExtension));
+            AssertRemoteNames(files, ".msg", ".txt", ".pdf", ".txt");
             Assert.Equal("%PDF-1.4 invoice.pdf", File.ReadAllText(Path.Combine(_ftp.Root, files[2])));
             Assert.Equal("SearchTerms=invoice.pdf; contract", Metadata(files[3])[1]);
             Assert.True(IsFlagged(mail));
@@ -105,7 +109,7 @@ namespace DalviLioArchivio.Tests.Model
 
             // Data files first, then the metadata files in reverse order; four distinct base names.
             List<string> files = _ftp.Received(_prefix, 8);
-            Assert.Equal(new[] { ".msg", ".pdf", ".pdf", ".xlsx", ".txt", ".txt", ".txt", ".txt" }, files.Select(Path.GetExtension));
+            AssertRemoteNames(files, ".msg", ".pdf", ".pdf", ".xlsx", ".txt", ".txt", ".txt", ".txt");
             Assert.Equal(4, files.Select(Path.GetFileNameWithoutExtension).Distinct().Count());
             Assert.Equal("%PDF-1.4 report.pdf", File.ReadAllText(Path.Combine(_ftp.Root, files[1])));
             string letter = File.ReadAllText(Path.Combine(_ftp.Root, files[2]));
@@ -161,7 +165,43 @@ namespace DalviLioArchivio.Tests.Model
             Assert.False(IsFlagged(mail));
         }
 
+        [Fact]
+        public void ShutdownDuringTheLastTaskLeavesTheMailUnflaggedWithoutSuccess()
+        {
+            // Two data files: the stop during the first is seen before the second.
+            RDOMail mail = StandInProfile.AddMail(_inbox, "Scan", "carol@example.com", WriteFile("invoice.pdf"));
+            UploadInfo uploadInfo = NewUploadInfo(Item(mail));
+            uploadInfo.ArchivePdfsSeperately = true;
+            AsyncMailUploader uploader = NewUploader(uploadInfo);
+            _ftp.Hold();
+            uploader.Start();
+            Assert.True(_ftp.WaitUntilHolding());
+
+            Assert.False(uploader.Shutdown(0));
+            _ftp.Release();
+            Assert.True(uploader.Shutdown(10000));
+
+            Assert.Equal(new[] { ".msg" }, _ftp.Received(_prefix, 1).Select(Path.GetExtension));
+            Assert.False(IsFlagged(mail));
+            Assert.False(_completed.Wait(1000));
+        }
+
         #region Support
+
+        /// <summary>
+        /// Each remote name is the whole prefix, the 24-hour time of the run and the extension.
+        /// </summary>
+        private void AssertRemoteNames(List<string> files, params string[] extensions)
+        {
+            Assert.Equal(extensions, files.Select(Path.GetExtension));
+            foreach (string file in files)
+            {
+                Assert.StartsWith(_prefix + "_", file);
+                DateTime time = DateTime.ParseExact(Path.GetFileNameWithoutExtension(file).Substring(_prefix.Length + 1),
+                    "yyyyMMdd_HHmmss_fff", CultureInfo.InvariantCulture);
+                Assert.InRange(time, _started.AddSeconds(-1), DateTime.Now);
+            }
+        }
 
         private UploadInfo NewUploadInfo(params MapiItemProxy[] items)
         {
@@ -200,6 +240,7 @@ namespace DalviLioArchivio.Tests.Model
         private CompletionState Run(UploadInfo uploadInfo)
         {
             AsyncMailUploader uploader = NewUploader(uploadInfo);
+            _started = DateTime.Now;
             uploader.Start();
             return WaitForCompletion(uploader);
         }

@@ -8,7 +8,8 @@ namespace DalviLioArchivio.Tests.Support
 {
     /// <summary>
     /// A real FTP server (Debian's pyftpdlib) on 127.0.0.1 and a free port, with a temporary root
-    /// and one user. Received lists the stored files in the order they arrived.
+    /// and one user. Received lists the stored files in the order they arrived. While held, the
+    /// server stops at the next file to store until it is released.
     /// </summary>
     public sealed class FtpServer : IDisposable
     {
@@ -16,13 +17,19 @@ namespace DalviLioArchivio.Tests.Support
         public const string Password = "secret";
 
         private const string Script = @"
-import sys
+import os, sys, time
 from pyftpdlib.authorizers import DummyAuthorizer
 from pyftpdlib.handlers import FTPHandler
 from pyftpdlib.servers import FTPServer
 class Handler(FTPHandler):
     def on_file_received(self, file):
         print('received ' + file, flush=True)
+    def ftp_STOR(self, file, mode='w'):
+        if os.path.exists(sys.argv[4]):
+            print('holding', flush=True)
+            while os.path.exists(sys.argv[4]):
+                time.sleep(0.05)
+        return FTPHandler.ftp_STOR(self, file, mode)
 authorizer = DummyAuthorizer()
 authorizer.add_user(sys.argv[1], sys.argv[2], sys.argv[3], perm='elradfmw')
 Handler.authorizer = authorizer
@@ -33,6 +40,7 @@ server.serve_forever()
 
         private readonly Process _process;
         private readonly List<string> _received = new List<string>();
+        private readonly ManualResetEventSlim _holding = new ManualResetEventSlim();
 
         public FtpServer()
         {
@@ -41,7 +49,7 @@ server.serve_forever()
             // Debian's python3: another one first on PATH may lack pyftpdlib. The script comes on stdin.
             var startInfo = new ProcessStartInfo("/usr/bin/python3")
             {
-                Arguments = String.Format("- {0} {1} \"{2}\"", UserName, Password, Root),
+                Arguments = String.Format("- {0} {1} \"{2}\" \"{2}.hold\"", UserName, Password, Root),
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
@@ -64,6 +72,10 @@ server.serve_forever()
                 else if (e.Data.StartsWith("received "))
                 {
                     lock (_received) { _received.Add(Path.GetFileName(e.Data.Substring(9))); }
+                }
+                else if (e.Data == "holding")
+                {
+                    _holding.Set();
                 }
             };
             _process.BeginOutputReadLine();
@@ -96,8 +108,28 @@ server.serve_forever()
             return files;
         }
 
+        public void Hold()
+        {
+            _holding.Reset();
+            File.WriteAllText(Root + ".hold", "");
+        }
+
+        /// <summary>
+        /// True once the held server has stopped at a file to store (within 10 s).
+        /// </summary>
+        public bool WaitUntilHolding()
+        {
+            return _holding.Wait(10000);
+        }
+
+        public void Release()
+        {
+            File.Delete(Root + ".hold");
+        }
+
         public void Dispose()
         {
+            Release();
             _process.Kill();
             _process.WaitForExit();
             Directory.Delete(Root, true);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using DalviLio.Archivio.MOP.OutlookAddin.Helper.Legacy;
@@ -28,7 +29,8 @@ namespace DalviLioArchivio.Tests.UI
             Configurator.FileName = "Mails";
             var uploadInfo = new UploadInfo();
 
-            new FirstArchivingSettingsUserControlViewModel(uploadInfo);
+            var viewModel = new FirstArchivingSettingsUserControlViewModel(uploadInfo);
+            viewModel.CurrentTime = new DateTime(2026, 12, 13, 13, 5, 0, 828);
 
             Assert.Equal("archive-b", uploadInfo.CurrentServerAddress);
             Assert.Equal(1, uploadInfo.ServerRoomIndex);
@@ -36,6 +38,7 @@ namespace DalviLioArchivio.Tests.UI
             Assert.Equal("secret", uploadInfo.Password);
             Assert.Equal(2121, uploadInfo.Port);
             Assert.Equal("Mails", uploadInfo.FilenamePrefix);
+            Assert.Equal("Mails_20261213_130500_828", viewModel.Example);
         }
 
         [Fact]

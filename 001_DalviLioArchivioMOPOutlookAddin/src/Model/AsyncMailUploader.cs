@@ -180,9 +180,10 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model {
 				// neither flagged nor categorised.
 				if (uploadFileSets == null) { return; }
 
-				UploadInternal(uploadInfo, uploadFileSets, cancellationToken);
+				// A stopped upload leaves the mail as it was, so a later upload takes it again.
+				if (!UploadInternal(uploadInfo, uploadFileSets, cancellationToken)) { return; }
 
-				// The flag is set only after UploadInternal returns; this is the flag that
+				// The flag is set only after the upload is complete; this is the flag that
 				// GetMailsToUpload reads to skip mails in later folder uploads.
 				using (var myPropAccessor = new RedemptionMAPIPropertyAccessor(mail, false)) {
 					MAPIPropertyDescriptions.UploadedToDalvilioPropertyDescription.SetValue(myPropAccessor, true);
@@ -237,9 +238,10 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model {
 
 		/// <summary>
 		/// All data files go up before any metadata file; the server reacts to metadata, so each
-		/// metadata file must arrive after its data.
+		/// metadata file must arrive after its data. Returns false when stopped before the
+		/// metadata files.
 		/// </summary>
-		private static void UploadInternal(UploadInfo uploadInfo, List<UploadFileSet> uploadFileSets, CancellationToken cancellationToken) {
+		private static bool UploadInternal(UploadInfo uploadInfo, List<UploadFileSet> uploadFileSets, CancellationToken cancellationToken) {
 			// Preparation
 			_logger.Trace("Creating file uploader.");
 			var uploader = new FtpFileUploader();
@@ -249,7 +251,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model {
 			// correct date stamps.
 			_logger.Trace("Processing data files in order.");
 			for (var i = 0; i < uploadFileSets.Count; i++) {
-				if (cancellationToken.IsCancellationRequested) { return; }
+				if (cancellationToken.IsCancellationRequested) { return false; }
 
 				UploadFileSet uploadFileSet = uploadFileSets[i];
 				// The existence check only writes to the log; a missing file still throws when
@@ -262,9 +264,9 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model {
 				_logger.Trace("Trying to open file " + uploadFileSet.DataFile.Filename + " in file stream.");
 				using (var stream = new FileStream(uploadFileSet.DataFile.Filename, FileMode.Open)) {
 					var fileUploadDetails = new FileUploadDetails(uploadInfo);
-					// The remote name keeps the base name of the set and takes the extension of
-					// the local data file.
-					fileUploadDetails.RemoteFilename = Path.ChangeExtension(uploadFileSet.RemoteBaseFilename, Path.GetExtension(uploadFileSet.DataFile.Filename));
+					// The remote name is the whole base name of the set followed by the extension
+					// of the local data file.
+					fileUploadDetails.RemoteFilename = uploadFileSet.RemoteBaseFilename + Path.GetExtension(uploadFileSet.DataFile.Filename);
 					uploader.Upload(stream, fileUploadDetails);
 				}
 			}
@@ -289,11 +291,12 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model {
 						var fileUploadDetails = new FileUploadDetails(uploadInfo);
 						// Metadata is always stored remotely with a .txt extension, whatever its
 						// local name is.
-						fileUploadDetails.RemoteFilename = Path.ChangeExtension(uploadFileSet.RemoteBaseFilename, ".txt");
+						fileUploadDetails.RemoteFilename = uploadFileSet.RemoteBaseFilename + ".txt";
 						uploader.Upload(stream, fileUploadDetails);
 					}
 				}
 			}
+			return true;
 		}
 
 		private class ItemInfoRow {

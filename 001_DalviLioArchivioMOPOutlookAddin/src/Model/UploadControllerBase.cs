@@ -220,6 +220,13 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model
                 return;
             }
 
+            // A cancel during the last task ends as one inside the loop does.
+            if (_cancellationToken.IsCancellationRequested)
+            {
+                _uploadCompleted.Set();
+                return;
+            }
+
             // The callback is only posted here, so it may run on the context thread after
             // _uploadCompleted has been set.
             RaiseCompletedCallback(CompletionState.Success, _uploadInfo);

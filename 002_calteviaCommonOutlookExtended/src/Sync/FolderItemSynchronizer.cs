@@ -70,9 +70,8 @@ namespace caltevia.Common.Outlook.Extended.Sync
 									// an item changed locally is only reported when the server holds another version of it
 									if (postSyncChanges.Any(x => x.SourceKey == syncMessage.SourceKey))
 									{
-										// matches the change key against any local entry, not just
-										// the one with this source key
-										if (postSyncChanges.Any(x => x.ChangeKey == syncMessage.ChangeKey))
+										// matches source and change key together, as the delete branch does
+										if (postSyncChanges.Any(x => x.SourceKey == syncMessage.SourceKey && x.ChangeKey == syncMessage.ChangeKey))
 										{
 											// the server holds the version uploaded locally, so
 											// this is not a new change

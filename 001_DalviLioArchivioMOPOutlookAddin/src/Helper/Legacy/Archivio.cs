@@ -25,11 +25,6 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Helper.Legacy
                 return name == null ? String.Empty : name.Value;
             }
         }
-
-        public override String ToString()
-        {
-            return Name;
-        }
     }
 
     public class ArchivioName

@@ -13,8 +13,8 @@ using DalviLio.Archivio.MOP.Common.UI.Windows;
 namespace DalviLio.Archivio.MOP.OutlookAddin.UI.ViewModels.Windows
 {
     /// <summary>
-    /// Single-attachment variant. The base call's third argument is true only for the exact,
-    /// case-sensitive extension ".pdf", so ".PDF" does not match.
+    /// Single-attachment variant. The base call's third argument is true for the extension ".pdf"
+    /// in any case, as the upload engine compares it.
     /// </summary>
     public class SingleAttachmentUploadWindowViewModel : SingleUploadWindowViewModelBase
     {
@@ -28,7 +28,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.UI.ViewModels.Windows
         /// <param name="attachment">some kind of a (rdo)object containing attachment metadata</param>
         /// <param name="currentProfileName">profile of the current outlook user session</param>
         public SingleAttachmentUploadWindowViewModel(MapiItemProxy attachment, string currentProfileName, string attachmentName) :
-            base(currentProfileName, true, Path.GetExtension(attachmentName) == ".pdf")
+            base(currentProfileName, true, String.Equals(Path.GetExtension(attachmentName), ".pdf", StringComparison.OrdinalIgnoreCase))
         {
             _attachment = attachment;
             // The attachment name is proposed as the default search terms.

@@ -114,16 +114,16 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.UI.ViewModels.Windows
         }
 
         /// <summary>
-        /// Estimate: elapsed ticks divided by Progress. For example, 10 minutes elapsed at Progress
-        /// 0.25 gives 40 minutes. With no progress the value is zero, which avoids dividing by
-        /// zero.
+        /// Estimate: elapsed ticks times (1 - Progress) divided by Progress. For example, 10 minutes
+        /// elapsed at Progress 0.25 gives 30 minutes. With no progress the value is zero, which
+        /// avoids dividing by zero.
         /// </summary>
         private void OnStatusCallback(UploadStatusCallback uploadStatusCallback)
         {
             MailsTotal = uploadStatusCallback.ItemsTotal;
             MailsUploaded = uploadStatusCallback.ItemsCompleted;
             TimeRemaining = uploadStatusCallback.Progress > 0 ?
-                                TimeSpan.FromTicks((long)(_uploadTimeElapsedStopwatch.Elapsed.Ticks * (1d / uploadStatusCallback.Progress)))
+                                TimeSpan.FromTicks((long)(_uploadTimeElapsedStopwatch.Elapsed.Ticks * (1d - uploadStatusCallback.Progress) / uploadStatusCallback.Progress))
                                     : TimeSpan.Zero;
         }
         #endregion
@@ -225,10 +225,9 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.UI.ViewModels.Windows
                 //pause upload if we want to pause upload
                 if (value)
                 {
-                    // The stopwatch is reset on pause, so after resuming the estimate counts only
-                    // time since the resume.
+                    // The stopwatch is stopped on pause, so the paused time is not counted.
                     AsyncMailUploader.PauseUpload();
-                    _uploadTimeElapsedStopwatch.Reset();
+                    _uploadTimeElapsedStopwatch.Stop();
                 }
                 else
                 {
