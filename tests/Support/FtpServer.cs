@@ -129,7 +129,6 @@ server.serve_forever()
 
         public void Dispose()
         {
-            Release();
             _process.Kill();
             _process.WaitForExit();
             Directory.Delete(Root, true);
