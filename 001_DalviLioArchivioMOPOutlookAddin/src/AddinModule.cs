@@ -209,6 +209,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
                                                                       explorer,
                                                                       null);
             RequestSingleAttachmentUpload(context);
+            COMHelper.ReleaseComObject(context);
           }
         }
       }
@@ -219,7 +220,8 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
       finally
       {
         // The raw control context is released here whichever branch ran; attachmentSelection holds
-        // the object the ribbon passed in, not the selection read from the Explorer.
+        // the object the ribbon passed in, and the selection read from the Explorer is released
+        // in its branch.
         COMHelper.ReleaseComObject(attachmentSelection);
       }
     }
@@ -447,6 +449,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
             if (attachmentSelection.Count == 1)
             {
               RDOSession rdoSession = GetRDOSession();
+              comHelper.Add(rdoSession);
               Microsoft.Office.Interop.Outlook.Attachment attachment = attachmentSelection[1];
               comHelper.Add(attachment);
 
@@ -467,9 +470,9 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
                 Microsoft.Office.Interop.Outlook.Attachment at = a[i];
                 comHelper.Add(at);
 
-                // This compares the two runtime callable wrappers by reference, so a match depends
-                // on both wrappers pointing to the same COM object.
-                if (at == attachment)
+                // Outlook gives a new wrapper on each access, so the attachments are compared by
+                // their position in the mail.
+                if (at.Index == attachment.Index)
                 {
                   aNr = i;
                   break;
@@ -573,7 +576,15 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
         NameSpace session = OutlookApp.Session;
         comHelper.Add(session);
         RDOSession obi = Redemption.RedemptionLoader.CreateRDOSession();
-        obi.Logon(session.CurrentProfileName);
+        try
+        {
+          obi.Logon(session.CurrentProfileName);
+        }
+        catch
+        {
+          COMHelper.ReleaseComObject(obi);
+          throw;
+        }
         _logger.Debug(@"New RDO session created and logged on.");
 
         // Only the Outlook NameSpace is released on leaving the using block; the returned RDO

@@ -82,7 +82,7 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         /// <summary>
-        /// Host side: the attachments selected, each the very object its mail's Attachments gives.
+        /// Host side: the attachments selected, each at its position in its mail's Attachments.
         /// </summary>
         public void SetAttachmentSelection(params RDOAttachment[] attachments)
         {
@@ -196,7 +196,6 @@ namespace Microsoft.Office.Interop.Outlook
     public class MailItem : IRDOObjectHolder
     {
         private readonly RDOMail _mail;
-        private Attachments _attachments;
 
         internal MailItem(RDOMail mail)
         {
@@ -219,19 +218,14 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         /// <summary>
-        /// The same collection, and so the same Attachment objects, every time: callers compare
-        /// attachments by reference.
+        /// New Attachment objects on every access, as Outlook's wrappers are.
         /// </summary>
         public Attachments Attachments
         {
             get
             {
-                if (_attachments == null)
-                {
-                    RDOAttachments attachments = _mail.Attachments;
-                    _attachments = new Attachments(Enumerable.Range(1, attachments.Count).Select(i => new Attachment(this, attachments[i])));
-                }
-                return _attachments;
+                RDOAttachments attachments = _mail.Attachments;
+                return new Attachments(Enumerable.Range(1, attachments.Count).Select(i => new Attachment(this, attachments[i], i)));
             }
         }
     }
@@ -240,10 +234,11 @@ namespace Microsoft.Office.Interop.Outlook
     {
         private readonly RDOAttachment _attachment;
 
-        internal Attachment(MailItem parent, RDOAttachment attachment)
+        internal Attachment(MailItem parent, RDOAttachment attachment, int index)
         {
             Parent = parent;
             _attachment = attachment;
+            Index = index;
         }
 
         object IRDOObjectHolder.RDOObject
@@ -252,6 +247,8 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         public object Parent { get; private set; }
+
+        public int Index { get; private set; }
     }
 
     public enum OlCategoryColor

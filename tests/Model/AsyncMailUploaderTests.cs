@@ -166,7 +166,7 @@ namespace DalviLioArchivio.Tests.Model
         }
 
         [Fact]
-        public void ShutdownDuringTheLastTaskLeavesTheMailUnflaggedWithoutSuccess()
+        public void ShutdownDuringTheLastTaskLeavesTheMailUnflaggedAndEndsShutdown()
         {
             // Two data files: the stop during the first is seen before the second.
             RDOMail mail = StandInProfile.AddMail(_inbox, "Scan", "carol@example.com", WriteFile("invoice.pdf"));
@@ -183,7 +183,7 @@ namespace DalviLioArchivio.Tests.Model
 
             Assert.Equal(new[] { ".msg" }, _ftp.Received(_prefix, 1).Select(Path.GetExtension));
             Assert.False(IsFlagged(mail));
-            Assert.False(_completed.Wait(1000));
+            Assert.Equal(CompletionState.Shutdown, WaitForCompletion(uploader));
         }
 
         #region Support
@@ -249,6 +249,8 @@ namespace DalviLioArchivio.Tests.Model
         {
             Assert.True(_completed.Wait(60000));
             uploader.Shutdown();
+            // However the run ended, it no longer counts as running.
+            Assert.False(uploader.IsUploadRunning());
             return _state;
         }
 

@@ -70,6 +70,24 @@ namespace DalviLioArchivio.Tests.UI
         }
 
         [Fact]
+        public void ServerWithoutTheStoredRoomLeavesNoRoomSelected()
+        {
+            AddServers("archive-a");
+            ServerCollection.Default.Servers.Add(new Server { IP = "archive-b", Archivios = new List<Archivio> { new Archivio() } });
+            Configurator.CurrentServer = "0";
+            Configurator.Archivio = "1";
+            Configurator.Password = "secret";
+            Configurator.FileName = "Mails";
+            var viewModel = new FirstArchivingSettingsUserControlViewModel(new UploadInfo());
+            Assert.True(viewModel.CanMoveNext());
+
+            viewModel.SelectedServer = viewModel.Servers[1];
+
+            Assert.Null(viewModel.SelectedArchivioRoom);
+            Assert.False(viewModel.CanMoveNext());
+        }
+
+        [Fact]
         public void RemovingTheSelectedServerReselectsByTheStoredIndex()
         {
             AddServers("archive-a", "archive-b", "archive-c");

@@ -142,9 +142,9 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model {
 				// for 500, 500 and then 200.
 				while (rowsProcessed < rowCount) {
 					var tableRows = (object[])ta.GetRows(Math.Min(RDO_MAPI_ROWS_TO_GET, rowCount - rowsProcessed));
-					// If GetRows returns null, rowsProcessed does not advance and the loop does
-					// not end.
-					if (tableRows != null) {
+					// Items deleted while the table is read leave fewer rows than counted; null or
+					// no rows end the table.
+					if (tableRows != null && tableRows.Length > 0) {
 						rowsProcessed += tableRows.Length;
 						foreach (var rowData in tableRows) {
 							var rowObject = new ItemInfoRow(rowData, mapiUtils);
@@ -155,6 +155,9 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model {
 								uploadTasks.Add(new UploadTaskInfo(rowObject.EntryId, folder.StoreID));
 							}
 						}
+					}
+					else {
+						break;
 					}
 				}
 			}

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using DalviLio.Archivio.MOP.Common;
+using caltevia.Common.Core;
 using NLog;
 using Redemption;
 
@@ -144,10 +145,11 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model
             }
 
             _uploadActive.Set();
+            RDOSession rdoSession = null;
             try
             {
                 _logger.Trace("Logging on RDO session...");
-                RDOSession rdoSession = GetRDOSession();
+                rdoSession = GetRDOSession();
                 if (rdoSession == null)
                 {
                     _logger.Warn("Could not log on RDO session.");
@@ -180,6 +182,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model
                     if (_cancellationToken.IsCancellationRequested)
                     {
                         _uploadCompleted.Set();
+                        RaiseCompletedCallback(CompletionState.Shutdown, _uploadInfo);
                         return;
                     }
 
@@ -219,11 +222,18 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model
                 RaiseCompletedCallback(CompletionState.Error, _uploadInfo);
                 return;
             }
+            finally
+            {
+                // Every way out of the run ends it, and the session logged on for it is released.
+                _uploadActive.Reset();
+                COMHelper.ReleaseComObject(rdoSession);
+            }
 
             // A cancel during the last task ends as one inside the loop does.
             if (_cancellationToken.IsCancellationRequested)
             {
                 _uploadCompleted.Set();
+                RaiseCompletedCallback(CompletionState.Shutdown, _uploadInfo);
                 return;
             }
 
@@ -241,14 +251,16 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model
         /// </summary>
         private RDOSession GetRDOSession()
         {
+            RDOSession result = null;
             try
             {
-                var result = RedemptionLoader.CreateRDOSession();
+                result = RedemptionLoader.CreateRDOSession();
                 result.Logon(_outlookProfileName);
                 return result;
             }
             catch (Exception ex)
             {
+                COMHelper.ReleaseComObject(result);
                 _logger.ErrorException("Unexpected error in GetRDOSession.", ex);
                 return null;
             }

@@ -15,13 +15,19 @@ namespace caltevia.Common.Outlook.Extended.Extensions
         public static Redemption.RDOSession GetRDOSession(this _Application outlookApp)
         {
             _NameSpace namespaceMapi = null;
+            Redemption.RDOSession session = null;
             try
             {
                 namespaceMapi = outlookApp.Session;
-                Redemption.RDOSession session = Redemption.RedemptionLoader.CreateRDOSession();
+                session = Redemption.RedemptionLoader.CreateRDOSession();
                 session.Logon(namespaceMapi.CurrentProfileName, Missing.Value, Missing.Value, Missing.Value, Missing.Value,
                               Missing.Value);
                 return session;
+            }
+            catch
+            {
+                session.ReleaseComObject();
+                throw;
             }
             finally
             {

@@ -86,7 +86,6 @@ namespace caltevia.Common.Outlook.Extended.Extensions
                     try
                     {
                         childFolder = childFolders[i];
-                        disposables.Add(childFolder);
 
                         if (String.Equals(childFolder.Name, subfolder, StringComparison.InvariantCultureIgnoreCase))
                         {

@@ -11,7 +11,7 @@ namespace caltevia.Common.Outlook.Extended.MAPI
         public HiddenSettingsMailItem(IRDOFolder folder,
             string messageClass, string subject = null, bool createNew = false)
             :
-                base(GetSettingsMail(folder, messageClass, subject ?? messageClass, createNew), false)
+                base(GetSettingsMail(folder, messageClass, subject ?? messageClass, createNew), true)
         {
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using Redemption;
 using caltevia.Common.MAPI;
+using caltevia.Common.Core;
 
 namespace caltevia.Common.Outlook.Extended.MAPI
 {
@@ -93,7 +94,7 @@ namespace caltevia.Common.Outlook.Extended.MAPI
                         // This decrements the runtime callable wrapper's reference count.
                         // Afterwards, no other reference sharing that wrapper may use the object,
                         // including this accessor's own Get and Set methods.
-                        Marshal.ReleaseComObject(_mapiProp);
+                        COMHelper.ReleaseComObject(_mapiProp);
                     }
                 }
 

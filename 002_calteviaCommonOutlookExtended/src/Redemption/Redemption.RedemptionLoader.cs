@@ -127,11 +127,12 @@ namespace Redemption
             if (Environment.OSVersion.Platform != PlatformID.Win32NT)
                 return (IUnknown)Activator.CreateInstance(Array.Find(typeof(IUnknown).Assembly.GetTypes(), t => t.GUID == guid));
 
-            // The lock covers the one-time load and every instantiation. The handle and delegate
-            // are set exactly once, and no caller sees a half-initialised delegate.
+            // The lock covers the one-time load and every instantiation, so no caller sees a
+            // half-initialised delegate.
             lock (_criticalSection)
             {
-                if (System.IntPtr.Equals(_redemptionDllHandle, System.IntPtr.Zero))
+                // Set up until the delegate exists, so a failed lookup is tried and reported again.
+                if (_dllGetClassObject == null)
                 {
                     // first let's load the specific dll for a passed string
                     String dllLocation;

@@ -150,6 +150,11 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.UI.ViewModels.Controls
             {
                 this.SelectedArchivioRoom = _selectedServer.Archivios[selIdx];
             }
+            else
+            {
+                // The room of the previous server must not stay with this one.
+                this.SelectedArchivioRoom = null;
+            }
         }
 
         public string NewServerAddress
@@ -455,6 +460,8 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.UI.ViewModels.Controls
                 // remove & reload items...
                 ServerCollection.Default.Servers.Remove(_selectedServer);
                 ServerCollection.Default.Save();
+                // The removed server must not stay selected when the stored index no longer fits.
+                this.SelectedServer = null;
                 // Reloading reapplies the stored index, which can now select a different server
                 // after the removal shifted positions.
                 this.ReloadServers();

@@ -155,7 +155,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.UI.ViewModels.Windows
                 if (MailsTotal <= 0)
                     return Stringresources.UploadWindowViewModel_MailCounterCaption_PreparingUpload;
 
-                return string.Format(UploadWindowResources.Textblock_Caption_MailCounter, MailsTotal);
+                return string.Format(UploadWindowResources.Textblock_Caption_MailCounter, MailsUploaded, MailsTotal);
             }
         }
         /// <summary>
