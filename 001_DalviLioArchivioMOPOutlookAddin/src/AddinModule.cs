@@ -14,6 +14,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
   using Common =  DalviLio.Archivio.MOP.Common;
   using caltevia.Common.Core;
   using caltevia.Common.Outlook;
+  using caltevia.Common.Outlook.Extended.Extensions;
   using caltevia.Common.WPF.MVVM.Dialogs;
   using NLog;
   using OutlookAddin.Helper;
@@ -571,26 +572,9 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
     /// </summary>
     private RDOSession GetRDOSession()
     {
-      using (COMHelper comHelper = new COMHelper())
-      {
-        NameSpace session = OutlookApp.Session;
-        comHelper.Add(session);
-        RDOSession obi = Redemption.RedemptionLoader.CreateRDOSession();
-        try
-        {
-          obi.Logon(session.CurrentProfileName);
-        }
-        catch
-        {
-          COMHelper.ReleaseComObject(obi);
-          throw;
-        }
-        _logger.Debug(@"New RDO session created and logged on.");
-
-        // Only the Outlook NameSpace is released on leaving the using block; the returned RDO
-        // session is not added to this helper.
-        return obi;
-      }
+      RDOSession obi = OutlookApp.GetRDOSession();
+      _logger.Debug(@"New RDO session created and logged on.");
+      return obi;
     }
 
     private void adxRibbonButton1_OnClick(object sender, AddinExpress.MSO.IRibbonControl control, bool pressed)

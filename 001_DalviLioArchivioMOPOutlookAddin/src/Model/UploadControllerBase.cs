@@ -240,7 +240,6 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model
             // The callback is only posted here, so it may run on the context thread after
             // _uploadCompleted has been set.
             RaiseCompletedCallback(CompletionState.Success, _uploadInfo);
-            _uploadActive.Reset();
             _uploadCompleted.Set();
 
             _logger.Debug("Upload thread shutting down...");
