@@ -26,12 +26,12 @@ namespace caltevia.Common.Outlook.Extended.Extensions
 
         public static string GetSourceKey(this _MAPIProp mapiProp)
         {
-            return mapiProp.GetBinaryMapiPropertyAsString(0x65E00102);
+            return mapiProp.GetBinaryMapiPropertyAsString(MapiPropertyTags.PidTagSourceKey);
         }
 
         public static string GetChangeKey(this _MAPIProp mapiProp)
         {
-            return mapiProp.GetBinaryMapiPropertyAsString(0x65E20102);
+            return mapiProp.GetBinaryMapiPropertyAsString(MapiPropertyTags.PidTagChangeKey);
         }
 
         /// <summary>

@@ -119,11 +119,12 @@ namespace caltevia.Common.Outlook.Extended.Extensions
         }
 
         /// <summary>
-        /// 528 is the flags value this library passes for every online-mode open.
+        /// No cache with best access is the flags value this library passes for every online-mode
+        /// open.
         /// </summary>
         public static RDOFolder ReopenInOnlineMode(this RDOFolder folder, RDOSession session = null)
         {
-            return folder.Reopen(session, 528);
+            return folder.Reopen(session, MapiFlags.NoCache | MapiFlags.BestAccess);
         }
 
         public static RDOFolder Reopen(this RDOFolder folder, RDOSession session = null,

@@ -12,7 +12,7 @@ namespace caltevia.Common.Outlook.Extended.Extensions
         /// </summary>
         public static RDOMail ReopenInOnlineMode(this RDOMail message, RDOSession session = null)
         {
-            return message.Reopen(session, 528);
+            return message.Reopen(session, MapiFlags.NoCache | MapiFlags.BestAccess);
         }
 
         public static RDOMail Reopen(this RDOMail message, RDOSession session = null,

@@ -35,7 +35,7 @@ namespace caltevia.Common.Outlook.Extended.Extensions
             this RDOSession session, string entryIdMessage, string entryIdStore = null)
         {
             // A null store ID is passed as Type.Missing, so the lookup uses the entry ID alone.
-            return session.GetMessageFromID(entryIdMessage, entryIdStore ?? Type.Missing, 528);
+            return session.GetMessageFromID(entryIdMessage, entryIdStore ?? Type.Missing, MapiFlags.NoCache | MapiFlags.BestAccess);
         }
     }
 }

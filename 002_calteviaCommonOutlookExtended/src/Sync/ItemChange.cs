@@ -54,7 +54,7 @@ namespace caltevia.Common.Outlook.Extended.Sync
                 {
                     // The first attempt opens by entry ID in online mode. Any failure falls
                     // through to the source-key lookup.
-                    return session.GetMessageFromID(this._entryId, this._parentStoreId, 528);
+                    return session.GetMessageFromID(this._entryId, this._parentStoreId, MapiFlags.NoCache | MapiFlags.BestAccess);
                 }
                 catch (Exception)
                 {
