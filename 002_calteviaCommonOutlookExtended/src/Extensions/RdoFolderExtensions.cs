@@ -104,8 +104,7 @@ namespace caltevia.Common.Outlook.Extended.Extensions
                     // A creation failure is logged and null is returned instead of throwing.
                     try
                     {
-                        var newFolder = childFolders.Add(subfolder, Missing.Value);
-                        return newFolder;
+                        return childFolders.Add(subfolder, Missing.Value);
                     }
                     catch (Exception ex)
                     {

@@ -42,8 +42,7 @@ namespace caltevia.Common.Outlook.Extended.Sync
 			using (var memoryStream = new MemoryStream(Convert.FromBase64String(source)))
 			{
 				var dcs = new DataContractSerializer(typeof(SerializedSynchronizerState));
-				var obj = dcs.ReadObject(memoryStream);
-				return (SerializedSynchronizerState)obj;
+				return (SerializedSynchronizerState)dcs.ReadObject(memoryStream);
 			}
 		}
 	}
