@@ -69,7 +69,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
       this.btnArchivioMop = new AddinExpress.MSO.ADXRibbonButton(this.components);
       this.imageList1 = new System.Windows.Forms.ImageList(this.components);
       this.btnSingleUpload = new AddinExpress.MSO.ADXRibbonButton(this.components);
-      this.adxRibbonButton1 = new AddinExpress.MSO.ADXRibbonButton(this.components);
+      this.btnCategoryColor = new AddinExpress.MSO.ADXRibbonButton(this.components);
       this.adxOlExplorerCommandBar1 = new AddinExpress.MSO.ADXOlExplorerCommandBar(this.components);
       this.expCommandButtonMulti = new AddinExpress.MSO.ADXCommandBarButton(this.components);
       this.expCommandButtonSingle = new AddinExpress.MSO.ADXCommandBarButton(this.components);
@@ -90,7 +90,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
       this.adxRbnGrpMultiPlugIn.Caption = "DalviLioArchivio®";
       this.adxRbnGrpMultiPlugIn.Controls.Add(this.btnArchivioMop);
       this.adxRbnGrpMultiPlugIn.Controls.Add(this.btnSingleUpload);
-      this.adxRbnGrpMultiPlugIn.Controls.Add(this.adxRibbonButton1);
+      this.adxRbnGrpMultiPlugIn.Controls.Add(this.btnCategoryColor);
       this.adxRbnGrpMultiPlugIn.Id = "adxRibbonGroup_f861a6247fd943e59e5029a40fb8b447";
       this.adxRbnGrpMultiPlugIn.ImageTransparentColor = System.Drawing.Color.Transparent;
       this.adxRbnGrpMultiPlugIn.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookExplorer;
@@ -123,14 +123,14 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
       this.btnSingleUpload.Size = AddinExpress.MSO.ADXRibbonXControlSize.Large;
       this.btnSingleUpload.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.btnSingleUpload_OnClick);
       // 
-      // adxRibbonButton1
+      // btnCategoryColor
       // 
-      this.adxRibbonButton1.Caption = "adxRibbonButton1";
-      this.adxRibbonButton1.Id = "adxRibbonButton_e4e774045a2144b9a6899a47d8427a97";
-      this.adxRibbonButton1.ImageTransparentColor = System.Drawing.Color.Transparent;
-      this.adxRibbonButton1.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookExplorer;
-      this.adxRibbonButton1.Visible = false;
-      this.adxRibbonButton1.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.adxRibbonButton1_OnClick);
+      this.btnCategoryColor.Caption = "adxRibbonButton1";
+      this.btnCategoryColor.Id = "adxRibbonButton_e4e774045a2144b9a6899a47d8427a97";
+      this.btnCategoryColor.ImageTransparentColor = System.Drawing.Color.Transparent;
+      this.btnCategoryColor.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookExplorer;
+      this.btnCategoryColor.Visible = false;
+      this.btnCategoryColor.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.btnCategoryColor_OnClick);
       // 
       // adxOlExplorerCommandBar1
       // 
@@ -150,7 +150,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
       this.expCommandButtonMulti.ImageTransparentColor = System.Drawing.Color.Transparent;
       this.expCommandButtonMulti.Temporary = true;
       this.expCommandButtonMulti.UpdateCounter = 7;
-      this.expCommandButtonMulti.Click += new AddinExpress.MSO.ADXClick_EventHandler(this.adxCommandBarButton1_Click);
+      this.expCommandButtonMulti.Click += new AddinExpress.MSO.ADXClick_EventHandler(this.expCommandButtonMulti_Click);
       // 
       // expCommandButtonSingle
       // 
@@ -189,7 +189,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
     private AddinExpress.MSO.ADXRibbonButton btnSingleUpload;
     private AddinExpress.MSO.ADXCommandBarButton expCommandButtonSingle;
     private AddinExpress.MSO.ADXCommandBarButton expCommandButtonMulti;
-    private AddinExpress.MSO.ADXRibbonButton adxRibbonButton1;
+    private AddinExpress.MSO.ADXRibbonButton btnCategoryColor;
     private AddinExpress.MSO.ADXRibbonContextMenu adxRibbonContextMenu;
     private AddinExpress.MSO.ADXRibbonButton btnUploadAttachment;
     private AddinExpress.MSO.ADXRibbonTab adxRibbonTabMultiPlugIn;

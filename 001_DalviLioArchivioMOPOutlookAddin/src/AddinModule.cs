@@ -151,7 +151,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
       ShowUploadWizard();
     }
 
-    private void adxCommandBarButton1_Click(object sender)
+    private void expCommandButtonMulti_Click(object sender)
     {
       ShowUploadWizard();
     }
@@ -534,13 +534,13 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
           if (c == null)
           {
             //select color
-            var framework = new CategoryColorSelectionWindowViewModel();
-            ModalDialogService.ShowDialog<CategoryColorSelectionWindow>(framework);
+            var viewModel = new CategoryColorSelectionWindowViewModel();
+            ModalDialogService.ShowDialog<CategoryColorSelectionWindow>(viewModel);
 
-            OutlookColorHelper.OutlookCategory cat =
-              new OutlookColorHelper.OutlookCategory(Common.Stringresources.Category_Name_Archived, framework.SelectedColor.OlCategoryColor);
+            OutlookColorHelper.OutlookCategory category =
+              new OutlookColorHelper.OutlookCategory(Common.Stringresources.Category_Name_Archived, viewModel.SelectedColor.OlCategoryColor);
 
-            c = categories.Add(Common.Stringresources.Category_Name_Archived, cat.Color);
+            c = categories.Add(Common.Stringresources.Category_Name_Archived, category.Color);
             comHelper.Add(c);
           }
           else
@@ -572,12 +572,12 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
     /// </summary>
     private RDOSession GetRDOSession()
     {
-      RDOSession obi = OutlookApp.GetRDOSession();
+      RDOSession session = OutlookApp.GetRDOSession();
       _logger.Debug(@"New RDO session created and logged on.");
-      return obi;
+      return session;
     }
 
-    private void adxRibbonButton1_OnClick(object sender, AddinExpress.MSO.IRibbonControl control, bool pressed)
+    private void btnCategoryColor_OnClick(object sender, AddinExpress.MSO.IRibbonControl control, bool pressed)
     {
       try
       {
@@ -588,18 +588,18 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
           RDOCategories categories = session.Categories;
           comHelper.Add(categories);
 
-          var framework = new CategoryColorSelectionWindowViewModel();
-          ModalDialogService.ShowDialog<CategoryColorSelectionWindow>(framework);
+          var viewModel = new CategoryColorSelectionWindowViewModel();
+          ModalDialogService.ShowDialog<CategoryColorSelectionWindow>(viewModel);
 
-          OutlookColorHelper.OutlookCategory ca =
-              new OutlookColorHelper.OutlookCategory(Common.Stringresources.Category_Name_Archived, framework.SelectedColor.OlCategoryColor);
+          OutlookColorHelper.OutlookCategory category =
+              new OutlookColorHelper.OutlookCategory(Common.Stringresources.Category_Name_Archived, viewModel.SelectedColor.OlCategoryColor);
 
           // The colour is picked before the lookup, so the dialog appears whether or not the
           // category already exists.
           RDOCategory c = categories[Common.Stringresources.Category_Name_Archived];
           if (c == null)
           {
-            c = categories.Add(Common.Stringresources.Category_Name_Archived, ca.Color);
+            c = categories.Add(Common.Stringresources.Category_Name_Archived, category.Color);
             comHelper.Add(c);
           }
           else
@@ -607,7 +607,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin
             // The existing category is deleted and added again under the same name because only
             // the colour chosen in the dialog should change.
             c.Delete();
-            c = categories.Add(Common.Stringresources.Category_Name_Archived, ca.Color);
+            c = categories.Add(Common.Stringresources.Category_Name_Archived, category.Color);
             comHelper.Add(c);
           }
         }

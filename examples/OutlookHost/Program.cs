@@ -20,7 +20,7 @@ namespace OutlookHost
             { "multi", "btnArchivioMop" },
             { "single", "btnSingleUpload" },
             { "attachment", "btnUploadAttachment" },
-            { "category", "adxRibbonButton1" }
+            { "category", "btnCategoryColor" }
         };
 
         private static int Main(string[] args)
