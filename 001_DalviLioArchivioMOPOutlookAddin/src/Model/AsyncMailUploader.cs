@@ -119,29 +119,29 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model {
 			using (var comHelper = new COMHelper()) {
 				Redemption.RDOSession session = folder.Session;
 				comHelper.Add(session);
-				Redemption.RDOFolder folder2 = session.GetFolderFromID(folder.EntryID, folder.StoreID, MAPI_BEST_ACCESS | MAPI_NO_CACHE);
-				comHelper.Add(folder2);
-				Redemption.RDOItems items = folder2.Items;
+				Redemption.RDOFolder onlineFolder = session.GetFolderFromID(folder.EntryID, folder.StoreID, MAPI_BEST_ACCESS | MAPI_NO_CACHE);
+				comHelper.Add(onlineFolder);
+				Redemption.RDOItems items = onlineFolder.Items;
 				comHelper.Add(items);
-				Redemption.MAPITable ta = items.MAPITable;
-				comHelper.Add(ta);
+				Redemption.MAPITable table = items.MAPITable;
+				comHelper.Add(table);
 
 				Redemption.MAPIUtils mapiUtils = Redemption.RedemptionLoader.CreateMAPIUtils();
 				comHelper.Add(mapiUtils);
 
 			    // Define columns that we are interessted in
-                ta.Columns = string.Format("EntryID,http://schemas.microsoft.com/mapi/proptag/0x66700102,{0}",
+                table.Columns = string.Format("EntryID,http://schemas.microsoft.com/mapi/proptag/0x66700102,{0}",
                     MAPIPropertyDescriptions.UploadedToDalvilioPropertyDescription.Namespace
                     ); // ref. : https://msdn.microsoft.com/en-us/library/office/cc842378.aspx
                 
-				ta.GoToFirst();
+				table.GoToFirst();
 				_logger.Trace("Processing MAPI table of folder items...");
-				int rowCount = ta.RowCount;
+				int rowCount = table.RowCount;
 				int rowsProcessed = 0;
 				// Reads in batches of at most RDO_MAPI_ROWS_TO_GET; with 1200 rows the calls ask
 				// for 500, 500 and then 200.
 				while (rowsProcessed < rowCount) {
-					var tableRows = (object[])ta.GetRows(Math.Min(RDO_MAPI_ROWS_TO_GET, rowCount - rowsProcessed));
+					var tableRows = (object[])table.GetRows(Math.Min(RDO_MAPI_ROWS_TO_GET, rowCount - rowsProcessed));
 					// Items deleted while the table is read leave fewer rows than counted; null or
 					// no rows end the table.
 					if (tableRows != null && tableRows.Length > 0) {

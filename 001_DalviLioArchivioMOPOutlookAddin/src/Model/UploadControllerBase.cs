@@ -292,11 +292,11 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model
             }
         }
 
-        private void RaiseCompletedCallback(CompletionState success, TUploadInfo uploadInfo)
+        private void RaiseCompletedCallback(CompletionState completionState, TUploadInfo uploadInfo)
         {
             if (_onCompletedCallback != null)
             {
-                _synchronizationContext.Post(o => _onCompletedCallback(success, uploadInfo), null);
+                _synchronizationContext.Post(o => _onCompletedCallback(completionState, uploadInfo), null);
             }
         }
 

@@ -61,21 +61,21 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.UI.UIHelper
         {
             var newString = e.NewValue as SecureString;
 
-            var quasiThis = d as PasswordBoxBindableSecureStringBehavior;
-            if (quasiThis == null || quasiThis._isInternalUpdate)
+            var behavior = d as PasswordBoxBindableSecureStringBehavior;
+            if (behavior == null || behavior._isInternalUpdate)
             {
                 return;
             }
 
             if (newString == null)
             {
-                quasiThis.Parent.Password = null;
+                behavior.Parent.Password = null;
             }
             else
             {
                 // The PasswordBox only accepts a plain string, so the secure value has to be
                 // unwrapped here.
-                quasiThis.Parent.Password =
+                behavior.Parent.Password =
                     newString.ConvertToUnsecureString();
             }
         }

@@ -248,12 +248,12 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.UI.ViewModels.Controls
         public bool CanMoveNext(bool showMessage = false)
         {
             // Blank text or whitespace counts as missing when search terms are required.
-            var canBack = _areSearchTermsOptional || !String.IsNullOrWhiteSpace(searchTerms);
-            if (!canBack && showMessage)
+            var canNext = _areSearchTermsOptional || !String.IsNullOrWhiteSpace(searchTerms);
+            if (!canNext && showMessage)
             {
                 MessageBoxHelper.ShowWarning(Stringresources.WarningMessage_MissingData);
             }
-            return canBack;
+            return canNext;
         }
 
         public IWizardViewModelBase CreateNextViewModel()

@@ -63,7 +63,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.UI.ViewModels.Windows
         /// Persisted info is cleared on success, cancel and no-tasks. It is kept on shutdown and
         /// error, so those sessions can be resumed later.
         /// </summary>
-        private void OnCompletedCallback(CompletionState result, UploadInfo arg2)
+        private void OnCompletedCallback(CompletionState result, UploadInfo uploadInfo)
         {
             switch (result)
             {
