@@ -196,7 +196,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.Model {
 				if (mail.Categories == null) {
 					mail.Categories = Common.Stringresources.Category_Name_Archived;
 				}
-				else if (!mail.Categories.Contains(String.Format("{0}", Common.Stringresources.Category_Name_Archived))) {
+				else if (!mail.Categories.Contains(Common.Stringresources.Category_Name_Archived)) {
 					mail.Categories = String.Format("{0}; {1}", mail.Categories, Common.Stringresources.Category_Name_Archived);
 				}
 				

@@ -169,8 +169,8 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.UI.UIHelper
             // char.IsLetter alone would also accept letters such as "é". The range checks limit
             // letters to ASCII A-Z and a-z.
             if (AllowCharacters && char.IsLetter(character)  &&
-                 (CharWithinAsciiRange(character, (int)'A', (int)'Z') ||
-                   CharWithinAsciiRange(character, (int)'a', (int)'z')))
+                 (CharWithinAsciiRange(character, 'A', 'Z') ||
+                   CharWithinAsciiRange(character, 'a', 'z')))
             {
                 return true;
             }
@@ -204,8 +204,7 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.UI.UIHelper
 
         private bool CharWithinAsciiRange(char character, int minAscii, int maxAscii)
         {
-            int asci = (int)character;
-            return asci >= minAscii && asci <= maxAscii;
+            return character >= minAscii && character <= maxAscii;
         }
     }
 }

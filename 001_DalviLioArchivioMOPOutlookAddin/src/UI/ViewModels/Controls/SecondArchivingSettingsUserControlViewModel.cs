@@ -70,13 +70,13 @@ namespace DalviLio.Archivio.MOP.OutlookAddin.UI.ViewModels.Controls
         public bool IsValidWordVersionInstalled
         {
             // Computed once and cached in the nullable field. A major version of 12 or higher
-            // counts as valid, by casting the returned version to int.
-            get { return _isValidWordVersionInstalled ?? (_isValidWordVersionInstalled = (int)InstalledOfficeVersionHelper.GetInstalledOfficeVersion(OfficeApplication.Word) >= 12).Value; }
+            // counts as valid.
+            get { return _isValidWordVersionInstalled ?? (_isValidWordVersionInstalled = InstalledOfficeVersionHelper.GetInstalledOfficeVersion(OfficeApplication.Word) >= 12).Value; }
         }
 
         public bool IsValidExcelVersionInstalled
         {
-            get { return _isValidExcelVersionInstalled ?? (_isValidExcelVersionInstalled = (int)InstalledOfficeVersionHelper.GetInstalledOfficeVersion(OfficeApplication.Excel) >= 12).Value; }
+            get { return _isValidExcelVersionInstalled ?? (_isValidExcelVersionInstalled = InstalledOfficeVersionHelper.GetInstalledOfficeVersion(OfficeApplication.Excel) >= 12).Value; }
         }
 
         #endregion // Version detection
